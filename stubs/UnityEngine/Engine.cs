@@ -74,11 +74,15 @@ namespace UnityEngine
             firstFrame = false;
 
             StartNew();
-            for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime)
+            // Inside a physics step, deltaTime is the fixed step, as in the engine.
+            float frameTime = Time.deltaTime;
+            for (fixedTime += frameTime; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime)
             {
+                Time.deltaTime = Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
                 Physics2D.Step();
             }
+            Time.deltaTime = frameTime;
             StartNew();
             Broadcast("Update");
             foreach (Invocation invocation in invokes.Where(i => i.at <= Time.time).ToList())
@@ -238,7 +242,7 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath { get; set; } =
-            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "BerryPet")).FullName;
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "BerryPet")).FullName;
 
         public static void Quit() => Engine.quit = true;
     }
