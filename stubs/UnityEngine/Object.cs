@@ -225,8 +225,6 @@ namespace UnityEngine
             return Engine.objects.FirstOrDefault(g => g.tag == value && g.activeInHierarchy);
         }
 
-        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-
         /// <summary>Calls the method of that name on every enabled script of this object.</summary>
         public void SendMessage(string methodName, object value = null)
         {
@@ -246,7 +244,6 @@ namespace UnityEngine
 
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag => gameObject.tag;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();

@@ -40,9 +40,7 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints2D
     {
-        None = 0,
         FreezePositionX = 1,
-        FreezePositionY = 2,
         FreezeRotation = 4
     }
 
@@ -74,7 +72,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject;
-        public Collider2D collider;
     }
 
     public struct RaycastHit2D
@@ -165,8 +162,8 @@ namespace UnityEngine
                 foreach ((Collider2D x, Collider2D y) in pairs.Where(p => (p.x.isTrigger || p.y.isTrigger) == trigger).Take(1))
                 {
                     string message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
-                    a.SendMessage(message, trigger ? y : new Collision2D { gameObject = b, collider = y });
-                    b.SendMessage(message, trigger ? x : new Collision2D { gameObject = a, collider = x });
+                    a.SendMessage(message, trigger ? y : new Collision2D { gameObject = b });
+                    b.SendMessage(message, trigger ? x : new Collision2D { gameObject = a });
                 }
             }
         }
