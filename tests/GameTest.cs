@@ -5,13 +5,15 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Each test starts the example's pet room over a save folder of its own.</summary>
-public abstract class GameTest
+public abstract class GameTest : System.IDisposable
 {
     protected GameTest()
     {
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         Host.Start();
     }
+
+    public void Dispose() => Directory.Delete(Application.persistentDataPath, true);
 
     /// <summary>Changes the save, writes it and starts again from it, with the popups read.</summary>
     protected static void Restart(System.Action<Save> change)
