@@ -126,15 +126,16 @@ public static class Host
         return text.ToString();
     }
 
-    /// <summary>Each active object of that name: where it is, what it draws and its state.</summary>
+    /// <summary>Each active object of that name, or NAME#k alone: where it is, what it draws and its state.</summary>
     static string Show(string name)
     {
         var text = new StringBuilder();
-        int number = 0;
-        foreach (GameObject g in Engine.active.Where(g => g.name == name.Split('#')[0]))
+        string[] parts = name.Split('#');
+        var named = Engine.active.Where(g => g.name == parts[0]).Select((g, i) => (g, number: i + 1));
+        foreach (var (g, number) in named.Where(n => parts.Length == 1 || n.number == int.Parse(parts[1])))
         {
             Transform t = g.transform;
-            text.AppendLine($"{g.name}#{++number} at {(Vector2)t.position} scale {t.localScale} turned {t.rotation.zAngle:0.#}"
+            text.AppendLine($"{g.name}#{number} at {(Vector2)t.position} scale {t.localScale} turned {t.rotation.zAngle:0.#}"
                 + (t is RectTransform rect ? " size " + rect.sizeDelta : ""));
             foreach (SpriteRenderer sr in g.GetComponentsInChildren<SpriteRenderer>())
             {

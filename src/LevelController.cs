@@ -140,12 +140,16 @@ public class LevelController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Can be reached from the timer, the destroyer, a hazard hit or falling off screen; the
-	/// callers check dead or gameOver, but nothing here stops a second call from adding the totals
-	/// twice.
+	/// Can be reached from the timer, the destroyer, a hazard hit or falling off screen; only the
+	/// first call ends the run, so the totals are added once.
 	/// </summary>
 	public void GameOver()
 	{
+		if (gameOver)
+		{
+			return;
+		}
+
 		gameOver = true;
 		player.GetComponent<PlayerController>().dead = true;
 		player.transform.parent = null;

@@ -145,6 +145,14 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void AnOwieInTheLastSecondEndsTheRunOnce()
+    {
+        Enter();
+        Do("touch Pet Coin(Clone)", "frames 3560", "touch Pet Owie(Clone)", "frames 120");
+        Assert.Equal(1, Save.current.totalMoney);
+    }
+
+    [Fact]
     public void TheTimerCountsDownTheSkyDarkensNightMusicPlaysAndTimeUpEndsTheRun()
     {
         Enter();

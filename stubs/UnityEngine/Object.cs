@@ -101,7 +101,7 @@ namespace UnityEngine
                     copy.transform = transform;
                     transform.children = new List<Transform>();
                     transform.parent = null;
-                    transform.parentTo(parent);
+                    transform.ParentTo(parent);
                 }
                 copy.components.Add(clone);
                 map[component] = clone;
@@ -325,17 +325,17 @@ namespace UnityEngine
         public Transform parent
         {
             get => parentTransform;
-            set => parentTo(value);
+            set => ParentTo(value);
         }
 
-        internal void parentTo(Transform value)
+        internal void ParentTo(Transform value)
         {
             parentTransform?.children.Remove(this);
             parentTransform = value;
             value?.children.Add(this);
         }
 
-        public void SetParent(Transform value) => parentTo(value);
+        public void SetParent(Transform value) => ParentTo(value);
         public Transform GetChild(int index) => children[index];
         public void Rotate(Vector3 eulers) => rotation = rotation * Quaternion.Euler(eulers);
         public void Translate(Vector3 translation) => position = position + rotation * translation;
