@@ -130,12 +130,11 @@ public static class Host
     static string Show(string name)
     {
         var text = new StringBuilder();
-        string[] parts = name.Split('#');
-        var named = Engine.active.Where(g => g.name == parts[0]).Select((g, i) => (g, number: i + 1));
-        foreach (var (g, number) in named.Where(n => parts.Length == 1 || n.number == int.Parse(parts[1])))
+        var named = Engine.active.Where(g => g.name == name.Split('#')[0]).ToArray();
+        foreach (GameObject g in name.Contains('#') ? new[] { Find(name) } : named)
         {
             Transform t = g.transform;
-            text.AppendLine($"{g.name}#{number} at {(Vector2)t.position} scale {t.localScale} turned {t.rotation.zAngle:0.#}"
+            text.AppendLine($"{g.name}#{Array.IndexOf(named, g) + 1} at {(Vector2)t.position} scale {t.localScale} turned {t.rotation.zAngle:0.#}"
                 + (t is RectTransform rect ? " size " + rect.sizeDelta : ""));
             foreach (SpriteRenderer sr in g.GetComponentsInChildren<SpriteRenderer>())
             {
