@@ -11,13 +11,13 @@ public class ParallaxScroll : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Moves down by the camera's climb this frame scaled by speed and deltaTime; prevCamY starts
-	/// at 0, so the first frame uses the full camera height.
+	/// Moves down by the camera's climb this frame scaled by speed; prevCamY starts at 0, so the
+	/// first frame uses the full camera height.
 	/// </summary>
 	private void Update()
 	{
 		float delta = Camera.main.transform.position.y - prevCamY;
-		transform.Translate(Vector2.down * delta * parallaxSpeed * Time.deltaTime);
+		transform.Translate(Vector2.down * delta * parallaxSpeed);
 
 		prevCamY = Camera.main.transform.position.y;
 	}

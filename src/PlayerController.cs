@@ -187,7 +187,7 @@ public class PlayerController : MonoBehaviour
 			if (currEnergy < maxEnergy && grounded && hasLanded)
 			{
 				// Also recharges while parented to a platform, where velocity is never zero.
-				if (rb2d.velocity == Vector2.zero || GetComponentInParent<Rigidbody2D>() != null)
+				if (rb2d.velocity == Vector2.zero || (transform.parent != null && transform.parent.GetComponentInParent<Rigidbody2D>() != null))
 				{
 					energyTimer += Time.deltaTime;
 

@@ -10,15 +10,14 @@ public class RotateButton : ButtonEffect
 	private Vector3 rotation;
 
 	/// <summary>
-	/// The x and y here are quaternion components, not Euler angles; only rotateAmt on z is meant
-	/// to turn.
+	/// Only rotateAmt on z is meant to turn; the button's own x and y rotation is left as it is.
 	/// </summary>
 	private void Start()
 	{
 		// Only rotate along z
 		rotation = new Vector3(
-			transform.rotation.x,
-			transform.rotation.y,
+			0,
+			0,
 			rotateAmt);
 	}
 

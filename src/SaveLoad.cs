@@ -27,7 +27,7 @@ public static class SaveLoad
             // The binder is set before Deserialize so every type named in the file goes through
             // the allow check.
             bf.Binder = new SaveBinder();
-            FileStream stream = File.Open(Application.persistentDataPath + "/save.bry", FileMode.Open);
+            using FileStream stream = File.Open(Application.persistentDataPath + "/save.bry", FileMode.Open);
             Save.current = (Save)bf.Deserialize(stream);
             stream.Close();
             Debug.Log("DATA LOADED");

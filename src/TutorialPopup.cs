@@ -17,12 +17,14 @@ public class TutorialPopup : MonoBehaviour
     public int altLine;
 
     private string myText;
+    private int originalLine;
     private GameObject parentObj;
 
     private void Awake()
     {
         // The popup shows and hides its parent, so the parent is cached here.
         parentObj = transform.parent.gameObject;
+        originalLine = tutorialLine;
         LoadDialogue(textFile);
     }
 
@@ -59,7 +61,7 @@ public class TutorialPopup : MonoBehaviour
 
                 // With all three berry counts at zero, the alternate line is shown and nothing is
                 // marked read, so the popup appears again on the next check.
-                if ((berryInv[0] == 0) && (berryInv[1] == 0) && (berryInv[2] == 0) && !Save.current.tutorialsRead[tutorialLine] && !Save.current.tutorialsRead[tutorialLine])
+                if ((berryInv[0] == 0) && (berryInv[1] == 0) && (berryInv[2] == 0) && !Save.current.tutorialsRead[tutorialLine] && !Save.current.tutorialsRead[altLine])
                 {
                     GameObject.FindGameObjectWithTag("MainCanvas").GetComponent<PetUI>().DeactivatePanel(feedPanel);
                     // From here on, this component shows and tracks altLine instead of the
@@ -71,7 +73,7 @@ public class TutorialPopup : MonoBehaviour
                 {
                     // Both lines are marked read so neither version of the feed tutorial shows
                     // again.
-                    Save.current.tutorialsRead[tutorialLine] = true;
+                    Save.current.tutorialsRead[originalLine] = true;
                     Save.current.tutorialsRead[altLine] = true;
                     SaveLoad.SaveData();
                 }

@@ -81,7 +81,7 @@ public class LevelTests : GameTest
         Assert.Equal(10.7f, Camera.main.transform.position.y, 3);
         Assert.Contains(Engine.active, g => (g.name == "Platform(Clone)" || g.name == "Row(Clone)") && g.transform.position.y >= 15);
         Assert.True(Engine.active.Count(g => g.name == "Wall(Clone)") >= walls + 20);
-        Assert.True(Host.Find("Background").transform.position.y < 0);
+        Assert.Equal(-0.5f * 10.7f, Host.Find("Background").transform.position.y, 3);
         Do("send LevelController GameOver");
         Assert.StartsWith("Height: 10 |", Text("Results").Replace("\n", " | "));
     }
