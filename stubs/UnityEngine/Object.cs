@@ -100,7 +100,6 @@ namespace UnityEngine
                 {
                     copy.transform = transform;
                     transform.children = new List<Transform>();
-                    transform.parent = null;
                     transform.ParentTo(parent);
                 }
                 copy.components.Add(clone);
