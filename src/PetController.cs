@@ -51,12 +51,11 @@ public class PetController : MonoBehaviour
     {
         if (moveToTarget)
         {
-            Vector2 prevPos = target;
             transform.position = Vector2.MoveTowards(transform.position, target, moveSpeed);
 
 
             //Finished moving
-            if(prevPos == (Vector2)transform.position)
+            if(target == (Vector2)transform.position)
             {
                 moveToTarget = false;
             }
