@@ -277,8 +277,8 @@ public class LevelController : MonoBehaviour
 		Instantiate(wallPrefab, wall, Quaternion.identity);
 
 		wall = new Vector2(wallX, currWallHeight);
-		GameObject wallChild = Instantiate(wallPrefab, wall, Quaternion.identity);
-		wallChild.GetComponent<SpriteRenderer>().flipX = true;
+		GameObject rightWall = Instantiate(wallPrefab, wall, Quaternion.identity);
+		rightWall.GetComponent<SpriteRenderer>().flipX = true;
 
 		currWallHeight++;
 	}
@@ -394,10 +394,10 @@ public class LevelController : MonoBehaviour
 		Color oldColor = sky.color;
 		Color newSkyColor = oldColor;
 		float coroutineTimer = 0;
-		float fps = seconds * 60.0f;
-		float deltaR = (newColor.r - oldColor.r) / fps;
-		float deltaG = (newColor.g - oldColor.g) / fps;
-		float deltaB = (newColor.b - oldColor.b) / fps;
+		float steps = seconds * 60.0f;
+		float deltaR = (newColor.r - oldColor.r) / steps;
+		float deltaG = (newColor.g - oldColor.g) / steps;
+		float deltaB = (newColor.b - oldColor.b) / steps;
 
 		do
 		{

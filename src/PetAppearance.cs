@@ -240,8 +240,8 @@ public class PetAppearance : MonoBehaviour
         mood.Invoke("SetHungry", 1);
         anim.SetBool("Growth", true);
         Vector2 growthPos = new Vector2(transform.position.x, transform.position.y - 0.25f);
-        ParticleSystem newG = Instantiate(growthParticles, growthPos, Quaternion.identity);
-        newG.transform.Rotate(Vector3.left * 90);
+        ParticleSystem newGrowth = Instantiate(growthParticles, growthPos, Quaternion.identity);
+        newGrowth.transform.Rotate(Vector3.left * 90);
     }
 
     public void SortHats()
