@@ -191,7 +191,7 @@ public class PetUI : MonoBehaviour
 
 
         //Create berry
-        Vector2 pos = new Vector2(0, 0);
+        Vector2 pos = Vector2.zero;
         // The berry spawns at the world origin, full size.
         GameObject newBerry = Instantiate(berryObject, pos, Quaternion.identity);
         newBerry.transform.localScale = Vector3.one;
@@ -324,7 +324,7 @@ public class PetUI : MonoBehaviour
         }
         else
         {
-            hatImg.color = new Color(1, 1, 1, 1);
+            hatImg.color = Color.white;
             hatImg.sprite = hat.sprite;
         }
 
