@@ -16,7 +16,6 @@ public class TutorialPopup : MonoBehaviour
     [Tooltip("Will display when player has no berries.")]
     public int altLine;
 
-    private string myText;
     private int originalLine;
     private GameObject parentObj;
 
@@ -97,7 +96,6 @@ public class TutorialPopup : MonoBehaviour
 
         // tutorialLine is a zero-based index into the file's lines and must be less than the line
         // count.
-        myText = lines[tutorialLine];
-        textObject.text = myText;
+        textObject.text = lines[tutorialLine];
     }
 }
