@@ -51,49 +51,49 @@ public static class Host
     /// <summary>Runs one command; every command but frames, hold, mouse and show runs one frame after it.</summary>
     public static string Run(string line)
     {
-        string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (w.Length == 0)
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
         {
             return "";
         }
         try
         {
-            switch (w[0])
+            switch (words[0])
             {
                 case "frames":
-                    Frames(int.Parse(w[1]));
+                    Frames(int.Parse(words[1]));
                     return "";
                 case "hold":
-                    Input.axes[w[1]] = float.Parse(w[2]);
+                    Input.axes[words[1]] = float.Parse(words[2]);
                     return "";
                 case "mouse":
-                    Input.mousePosition = new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0);
+                    Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0);
                     return "";
                 case "show":
-                    return w.Length > 1 ? Show(w[1]) : Show();
+                    return words.Length > 1 ? Show(words[1]) : Show();
                 case "key":
-                    Input.pressed.Add(w[1]);
+                    Input.pressed.Add(words[1]);
                     break;
                 case "click":
-                    GameObject button = Find(w[1]);
+                    GameObject button = Find(words[1]);
                     EventSystem.current.SetSelectedGameObject(button);
                     button.GetComponent<Button>().onClick.Invoke();
                     break;
                 case "slide":
-                    Find(w[1]).GetComponent<Slider>().value = float.Parse(w[2]);
+                    Find(words[1]).GetComponent<Slider>().value = float.Parse(words[2]);
                     break;
                 case "send":
-                    Find(w[1]).SendMessage(w[2], w.Length > 3 ? w[3] : null);
+                    Find(words[1]).SendMessage(words[2], words.Length > 3 ? words[3] : null);
                     break;
                 case "touch":
-                    Physics2D.Touch(Find(w[1]), Find(w[2]));
+                    Physics2D.Touch(Find(words[1]), Find(words[2]));
                     break;
                 case "part":
-                    Physics2D.Part(Find(w[1]), Find(w[2]));
+                    Physics2D.Part(Find(words[1]), Find(words[2]));
                     break;
                 case "at":
-                    GameObject moved = Find(w[1]);
-                    moved.transform.position = new Vector3(float.Parse(w[2]), float.Parse(w[3]), moved.transform.position.z);
+                    GameObject moved = Find(words[1]);
+                    moved.transform.position = new Vector3(float.Parse(words[2]), float.Parse(words[3]), moved.transform.position.z);
                     if (moved.GetComponent<Rigidbody2D>() is Rigidbody2D body)
                     {
                         body.velocity = Vector2.zero;
